@@ -63,8 +63,14 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             active = value;
-            if (value) Wake();
-            else Engine.routines.RemoveAll(r => !r.owner.gameObject.activeInHierarchy);
+            if (value)
+            {
+                Wake();
+                return;
+            }
+            // Its coroutines stop and its colliders leave every contact.
+            Engine.routines.RemoveAll(r => !r.owner.gameObject.activeInHierarchy);
+            Engine.contacts.RemoveWhere(c => !c.Item1.gameObject.activeInHierarchy || !c.Item2.gameObject.activeInHierarchy);
         }
 
         public T AddComponent<T>() where T : Component, new()
@@ -303,7 +309,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Routine> routines = new List<Routine>();
         internal static readonly List<(Object obj, float time)> doomed = new List<(Object, float)>();
-        static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
+        internal static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         internal static bool loaded;
 
@@ -369,7 +375,8 @@ namespace UnityEngine
                     float reach = a.radius + b.radius;
                     if ((a.transform.position - b.transform.position).sqrMagnitude >= reach * reach) continue;
                     now.Add((a, b));
-                    if (contacts.Contains((a, b))) continue;
+                    // An earlier contact of this frame may have deactivated either: no message then.
+                    if (contacts.Contains((a, b)) || !a.gameObject.activeInHierarchy || !b.gameObject.activeInHierarchy) continue;
                     foreach (Component part in a.gameObject.components.ToList()) Send(part, "OnCollisionEnter", new Collision { collider = b });
                     foreach (Component part in b.gameObject.components.ToList()) Send(part, "OnCollisionEnter", new Collision { collider = a });
                 }
