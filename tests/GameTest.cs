@@ -61,12 +61,12 @@ public abstract class GameTest : IDisposable
         Tap("Slot0");
     }
 
-    /// <summary>Plays at level 20, one enemy a meter, behind a shield, until n enemies are out.</summary>
+    /// <summary>Plays at level 20, one enemy a meter, behind a shield, until n enemies are out (10 s at most).</summary>
     protected Enemy[] Enemies(int n)
     {
         Game.game.level = 20;
         Hero.hero.shieldTime = 1000;
-        while (UnityEngine.Object.FindObjectsOfType<Enemy>().Length < n) Frame();
+        for (int f = 0; f < 300 && UnityEngine.Object.FindObjectsOfType<Enemy>().Length < n; f++) Frame();
         return UnityEngine.Object.FindObjectsOfType<Enemy>();
     }
 }

@@ -234,7 +234,9 @@ public class JobTests : GameTest
         Assert.False(User.user.bgm || User.user.se);
         Tap("Play");
         Tap("Start");
-        Assert.False(BGM.bgm.GetComponent<AudioSource>().isPlaying);
+        scene.Touch(1080, 960);
+        Wait(0.5f);
+        Assert.DoesNotContain(Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying);
     }
 
     [Fact]

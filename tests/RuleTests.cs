@@ -32,7 +32,7 @@ public class RuleTests : GameTest
         scene.Touch(540, 900);
         for (int meter = 1; meter <= 40; meter++)
         {
-            while (Game.game.meter < meter) Frame();
+            for (int f = 0; f < 40 && Game.game.meter < meter; f++) Frame();
             float z = Camera.main.transform.position.z + 30;
             Component[] fresh = Object.FindObjectsOfType<Item>().Concat<Component>(Object.FindObjectsOfType<Enemy>()).Where(c => c.transform.position.z == z).ToArray();
             EnemyBase eBase = Object.FindObjectsOfType<EnemyBase>().SingleOrDefault(b => b.transform.position.z == z);
