@@ -5,7 +5,6 @@ using System.Globalization;
 using UnityEngine;
 
 int seed = args.Length == 2 && args[0] == "--seed" ? int.Parse(args[1]) : 1;
-Application.persistentDataPath = Environment.CurrentDirectory;
 var scene = new Scene(seed);
 Engine.Frame(Scene.Step);
 Console.WriteLine(scene.Status());

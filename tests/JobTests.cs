@@ -121,15 +121,17 @@ public class JobTests : GameTest
         Assert.True(bomb.gameObject.activeSelf);
     }
 
-    [Fact]
-    public void Bomb_from_a_slot_explodes_after_its_fuse()
+    [Theory]
+    [InlineData("Bomb", 2.5f, 90)]
+    [InlineData("Bomb_Red", 5, 60)]
+    public void Bomb_from_a_slot_explodes_after_its_fuse(string bomb, float fuse, int hp)
     {
         Round();
-        Use("Bomb");
-        Wait(2.3f);
+        Use(bomb);
+        Wait(fuse - 0.2f);
         Assert.Equal(100, Hero.hero.hp);
         Wait(0.4f);
-        Assert.Equal(90, Hero.hero.hp);
+        Assert.Equal(hp, Hero.hero.hp);
         Assert.Equal(0, UI.ui.slotImages[0].color.a);
     }
 

@@ -97,17 +97,6 @@ public class RuleTests : GameTest
         Assert.Equal(75, Hero.hero.hp);
     }
 
-    [Fact]
-    public void Red_bomb_hits_harder_and_later()
-    {
-        Round();
-        Use("Bomb_Red");
-        Wait(4.9f);
-        Assert.Equal(100, Hero.hero.hp);
-        Wait(0.3f);
-        Assert.Equal(60, Hero.hero.hp);
-    }
-
     [Theory]
     [InlineData("CrossedWrenches", "ITEM SLOT", 4, 100, 10, 3f)]
     [InlineData("Heart", "MAX HP UP", 3, 110, 10, 3f)]
