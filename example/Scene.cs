@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -44,7 +45,7 @@ public class Scene
             item.modelSprite.sprite = new Sprite { name = name };
             item.collider = item.gameObject.AddComponent<SphereCollider>();
             item.stockable = stockable.Contains(name);
-            typeof(Assets).GetField(char.ToLower(name[0]) + name.Substring(1).Replace("_", "") + "Prefab").SetValue(assets, item.gameObject);
+            ItemField(name).SetValue(assets, item.gameObject);
         }
         assets.explodePrefab = Prefab("Explode");
         assets.deadPatrticlePrefab = Prefab("DeadParticle");
@@ -132,6 +133,12 @@ public class Scene
         var go = new GameObject(name);
         go.transform.parent = parent;
         return go.AddComponent<T>();
+    }
+
+    /// <summary>The Assets field of an item prefab: Bomb_Red is bombRedPrefab.</summary>
+    public static FieldInfo ItemField(string name)
+    {
+        return typeof(Assets).GetField(char.ToLower(name[0]) + name.Substring(1).Replace("_", "") + "Prefab");
     }
 
     static Object Blank(Type type, string name)

@@ -45,8 +45,7 @@ public abstract class GameTest : IDisposable
 
     protected static Item Place(string name, Vector3 at)
     {
-        var prefab = (GameObject)typeof(Assets).GetField(char.ToLower(name[0]) + name.Substring(1).Replace("_", "") + "Prefab").GetValue(Assets.assets);
-        GameObject go = Pool.pool.GetGameObject(prefab);
+        GameObject go = Pool.pool.GetGameObject((GameObject)Scene.ItemField(name).GetValue(Assets.assets));
         go.transform.position = at;
         Item item = go.GetComponent<Item>();
         item.Init();
