@@ -160,7 +160,9 @@ public class Game : MonoBehaviour
                     }
                     EnemyBase enemyBase = eBase.GetComponent< EnemyBase >();
                     enemyBase.Init();
-                    enemyBases.Add( enemyBase );
+                    if( !enemyBases.Contains( enemyBase ) ){
+                        enemyBases.Add( enemyBase );
+                    }
                 }
                 itemStep--;
                 if( itemStep < 0 ){
@@ -202,7 +204,9 @@ public class Game : MonoBehaviour
                     positions.RemoveAt(i);
                     Item iItem = item.GetComponent< Item >();
                     iItem.Init();
-                    items.Add( iItem );
+                    if( !items.Contains( iItem ) ){
+                        items.Add( iItem );
+                    }
                 }
                 enemyStep--;
                 if( enemyStep < 0 ){
@@ -307,7 +311,9 @@ public class Game : MonoBehaviour
                     positions.RemoveAt(i);
                     Enemy iEnemy = enemy.GetComponent< Enemy >();
                     iEnemy.Init();
-                    enemies.Add( iEnemy );
+                    if( !enemies.Contains( iEnemy ) ){
+                        enemies.Add( iEnemy );
+                    }
                 }
             }
         }

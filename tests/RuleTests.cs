@@ -97,6 +97,24 @@ public class RuleTests : GameTest
         Assert.Equal(75, Hero.hero.hp);
     }
 
+    [Fact]
+    public void Enemy_and_base_reused_from_the_pool_take_a_blast_once()
+    {
+        Round();
+        Game.game.level = 8;
+        Hero.hero.shieldTime = 1000;
+        Wait(1.1f);
+        Enemy enemy = Object.FindObjectsOfType<Enemy>().Single();
+        EnemyBase eBase = Object.FindObjectsOfType<EnemyBase>().Single();
+        Game.game.Explode(enemy.transform.position, 0.5f, 1000);
+        Game.game.Explode(eBase.transform.position, 0.5f, 1000);
+        Wait(2);
+        Assert.True(enemy.gameObject.activeSelf && eBase.gameObject.activeSelf);
+        Game.game.Explode(enemy.transform.position, 0.5f, 1);
+        Game.game.Explode(eBase.transform.position, 0.5f, 1);
+        Assert.Equal((enemy.maxhp - 1, eBase.maxhp - 1), (enemy.hp, eBase.hp));
+    }
+
     [Theory]
     [InlineData("CrossedWrenches", "ITEM SLOT", 4, 100, 10, 3f)]
     [InlineData("Heart", "MAX HP UP", 3, 110, 10, 3f)]
