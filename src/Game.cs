@@ -373,7 +373,8 @@ public class Game : MonoBehaviour
             }
         }
         for( int i=0; i<enemyBases.Count; i++ ){
-            if( enemyBases[i] != null && enemyBases[i].hp > 0 ){
+            // Bases culled behind the camera stay listed until reused, so inactive ones are skipped.
+            if( enemyBases[i] != null && enemyBases[i].hp > 0 && enemyBases[i].gameObject.activeSelf ){
                 if( ( enemyBases[i].transform.position - position ).sqrMagnitude < radius*radius ){
                     bool expped = enemyBases[i].Damaged( damage );
                     if( expped ){

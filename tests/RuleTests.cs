@@ -69,6 +69,8 @@ public class RuleTests : GameTest
         Frame();
         Assert.False(eBase.gameObject.activeSelf || lying.gameObject.activeSelf);
         Assert.True(taken.gameObject.activeSelf);
+        Game.game.Explode(eBase.transform.position, 1, 1000);
+        Assert.Equal(0, Game.game.explodedBases);
     }
 
     [Fact]
