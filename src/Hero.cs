@@ -301,7 +301,7 @@ public class Hero : MonoBehaviour
 			// The slot is emptied before Use runs.
 			items[index] = null;
 			UI.ui.slotImages[index].transform.DOPunchScale(Vector3.one * 0.2f, 0.5f, 8, 1f)
-									.OnComplete(() => transform.DOScale(Vector3.one, 0.3f));
+									.OnComplete(() => UI.ui.slotImages[index].transform.DOScale(Vector3.one, 0.3f));
 			UI.ui.slotImages[index].DOFade(0, 0.5f);
 			item.Use();
 		}
