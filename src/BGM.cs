@@ -31,8 +31,8 @@ public class BGM : MonoBehaviour
         // restarted.
         if (tweener != null) tweener.Kill(false);
 
-        // Restores the full volume that a Stop fade lowered to zero.
-        source.volume = 1;
+        // Restores the volume set in Start, which a Stop fade lowered to zero.
+        source.volume = 0.5f;
         source.Play();
     }
 

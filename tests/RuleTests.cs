@@ -281,7 +281,7 @@ public class RuleTests : GameTest
         Wait(0.5f);
         AudioSource source = BGM.bgm.GetComponent<AudioSource>();
         Assert.True(source.isPlaying);
-        Assert.Equal(1, source.volume);
+        Assert.Equal(0.5f, source.volume);
     }
 
     [Fact]
