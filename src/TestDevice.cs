@@ -42,14 +42,15 @@ public class TestDevice : MonoBehaviour
 
 		// The Wi-Fi manager is looked up once and cached.
 		if (mWiFiManager == null) {
-			using (AndroidJavaObject ca = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity")) {
+			using (AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+			using (AndroidJavaObject ca = player.GetStatic<AndroidJavaObject>("currentActivity")) {
 				mWiFiManager = ca.Call<AndroidJavaObject>("getSystemService", "wifi");
 			}
 		}
 
-		AndroidJavaObject info = mWiFiManager.Call<AndroidJavaObject>("getConnectionInfo");
-
-		macAddr = info.Call<string>("getMacAddress");
+		using (AndroidJavaObject info = mWiFiManager.Call<AndroidJavaObject>("getConnectionInfo")) {
+			macAddr = info.Call<string>("getMacAddress");
+		}
 
 		return macAddr;
 	}
