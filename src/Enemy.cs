@@ -144,7 +144,7 @@ public class Enemy : MonoBehaviour
         hp -= damage;
         if(hp < 1)
         {
-            GameObject explode = (GameObject)Instantiate(Assets.assets.explodePrefab);
+            GameObject explode = Instantiate(Assets.assets.explodePrefab);
             explode.transform.position = transform.position;
             Destroy(explode, 1f);
 
@@ -153,7 +153,7 @@ public class Enemy : MonoBehaviour
         }
         else
         {
-            GameObject explode = (GameObject)Instantiate(Assets.assets.explodePrefab);
+            GameObject explode = Instantiate(Assets.assets.explodePrefab);
             explode.transform.position = transform.position;
             Destroy(explode, 1f);
             return false;

@@ -31,7 +31,7 @@ public class EnemyBase : MonoBehaviour {
         hp -= damage;
         if (hp < 1)
         {
-            GameObject explode = (GameObject)Instantiate(Assets.assets.explodePrefab);
+            GameObject explode = Instantiate(Assets.assets.explodePrefab);
             explode.transform.position = transform.position;
             Destroy(explode, 1f);
 
