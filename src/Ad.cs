@@ -29,9 +29,7 @@ public class Ad : MonoBehaviour
 
     void RequestInterstitial()
     {
-        string AdUnitId = Android_Interstitial;
-
-        interstitial = new InterstitialAd(AdUnitId);
+        interstitial = new InterstitialAd(Android_Interstitial);
         interstitial.AdClosed += HandleAdClosed;
         AdRequest request = new AdRequest.Builder().Build();
         interstitial.LoadAd(request);
