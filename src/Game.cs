@@ -248,20 +248,17 @@ public class Game : MonoBehaviour
                         enemyStep+=2;
                         int[] a = new int[]{0,1};
                         int index = UnityEngine.Random.Range(0, a.Length);
-                        int b = a[index];
-                        prefab2 = Assets.assets.enemyPrefabs[b];
+                        prefab2 = Assets.assets.enemyPrefabs[a[index]];
                     } else if( level == 12 ){
                         enemyStep+=3;
                         int[] a = new int[]{0,2};
                         int index = UnityEngine.Random.Range(0, a.Length);
-                        int b = a[index];
-                        prefab2 = Assets.assets.enemyPrefabs[b];
+                        prefab2 = Assets.assets.enemyPrefabs[a[index]];
                     } else if( level == 13 ){
                         enemyStep+=3;
                         int[] a = new int[]{1,2};
                         int index = UnityEngine.Random.Range(0, a.Length);
-                        int b = a[index];
-                        prefab2 = Assets.assets.enemyPrefabs[b];
+                        prefab2 = Assets.assets.enemyPrefabs[a[index]];
                     } else if( level == 14 ){
                         enemyStep+=3;
                         prefab2 = Assets.assets.enemyPrefabs[3];
@@ -269,26 +266,22 @@ public class Game : MonoBehaviour
                         enemyStep+=2;
                         int[] a = new int[]{0,1,2};
                         int index = UnityEngine.Random.Range(0, a.Length);
-                        int b = a[index];
-                        prefab2 = Assets.assets.enemyPrefabs[b];
+                        prefab2 = Assets.assets.enemyPrefabs[a[index]];
                     } else if( level == 16 ){
                         enemyStep+=2;
                         int[] a = new int[]{0,3};
                         int index = UnityEngine.Random.Range(0, a.Length);
-                        int b = a[index];
-                        prefab2 = Assets.assets.enemyPrefabs[b];
+                        prefab2 = Assets.assets.enemyPrefabs[a[index]];
                     } else if( level == 17 ){
                         enemyStep+=2;
                         int[] a = new int[]{1,3};
                         int index = UnityEngine.Random.Range(0, a.Length);
-                        int b = a[index];
-                        prefab2 = Assets.assets.enemyPrefabs[b];
+                        prefab2 = Assets.assets.enemyPrefabs[a[index]];
                     } else if( level == 18 ){
                         enemyStep+=2;
                         int[] a = new int[]{2,3};
                         int index = UnityEngine.Random.Range(0, a.Length);
-                        int b = a[index];
-                        prefab2 = Assets.assets.enemyPrefabs[b];
+                        prefab2 = Assets.assets.enemyPrefabs[a[index]];
                     } else if( level == 19 ){
                         enemyStep+=2;
                         prefab2 = Assets.assets.enemyPrefabs[3];
@@ -296,14 +289,12 @@ public class Game : MonoBehaviour
                         enemyStep+=1;
                         int[] a = new int[]{0,1,2,3};
                         int index = UnityEngine.Random.Range(0, a.Length);
-                        int b = a[index];
-                        prefab2 = Assets.assets.enemyPrefabs[b];
+                        prefab2 = Assets.assets.enemyPrefabs[a[index]];
                     } else{
                         enemyStep+=1;
                         int[] a = new int[]{3,4};
                         int index = UnityEngine.Random.Range(0, a.Length);
-                        int b = a[index];
-                        prefab2 = Assets.assets.enemyPrefabs[b];
+                        prefab2 = Assets.assets.enemyPrefabs[a[index]];
                     }
                     GameObject enemy = Pool.pool.GetGameObject( prefab2 );
                     int i = Random.Range( 0, positions.Count );
