@@ -345,8 +345,8 @@ public class Game : MonoBehaviour
             if( enemies[i] != null && enemies[i].hp > 0 ){
                 // Compares squared distances so no square root is needed.
                 if( ( enemies[i].transform.position - position ).sqrMagnitude < radius*radius ){
-                    bool expped = enemies[i].Damaged( damage );
-                    if( expped ){
+                    bool dead = enemies[i].Damaged( damage );
+                    if( dead ){
                         // Chain scoring: the n-th kill in one blast adds n points, so 3 kills give
                         // 1+2+3 = 6. Enemies and bases share one counter, enemies first.
                         defeated++;
@@ -367,8 +367,8 @@ public class Game : MonoBehaviour
             // Bases culled behind the camera stay listed until reused, so inactive ones are skipped.
             if( enemyBases[i] != null && enemyBases[i].hp > 0 && enemyBases[i].gameObject.activeSelf ){
                 if( ( enemyBases[i].transform.position - position ).sqrMagnitude < radius*radius ){
-                    bool expped = enemyBases[i].Damaged( damage );
-                    if( expped ){
+                    bool dead = enemyBases[i].Damaged( damage );
+                    if( dead ){
                         defeated++;
                             GameObject text = Pool.pool.GetGameObject( Assets.assets.popupTextPrefab );
                         text.GetComponent< PopupText >().Popup( enemyBases[i].transform.position+Vector3.up*0.5f, defeated.ToString() );
