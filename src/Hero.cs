@@ -77,7 +77,7 @@ public class Hero : MonoBehaviour
 		shieldSprite.gameObject.SetActive(false);
 
 		// アイテム
-		for (int i = 0; i < 10; i++)
+		for (int i = 0; i < items.Length; i++)
 		{
 			// アイテムが入ったままならそれを削除
 			if (items[i] != null)
@@ -86,7 +86,7 @@ public class Hero : MonoBehaviour
 				items[i] = null;
 			}
 		}
-		for (int i = 0; i < 10; i++)
+		for (int i = 0; i < items.Length; i++)
 		{
 			// 所持可能数分だけスロットを表示
 			UI.ui.itemSlots[i].gameObject.SetActive(i < capacity);
